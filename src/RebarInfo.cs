@@ -13,7 +13,6 @@ using System.Security.Permissions;
 using System.Text.RegularExpressions;
 using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Model;
-using Tekla.Structures.Model.Operations;
 
 namespace pelnovel
 {

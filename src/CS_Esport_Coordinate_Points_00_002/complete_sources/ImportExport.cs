@@ -37,9 +37,7 @@ namespace CS_Exchange_Coordinate_Points_m003
       ArrayList arraylist = new ArrayList();
       try
       {
-        Type excelType = Type.GetTypeFromCLSID(new Guid("00020813-0000-0000-C000-000000000046"));
-        Microsoft.Office.Interop.Excel.Application excelApp =
-          (Microsoft.Office.Interop.Excel.Application)Activator.CreateInstance(excelType);
+        Microsoft.Office.Interop.Excel.Application excelApp = new Microsoft.Office.Interop.Excel.Application();
         if (excelApp == null)
         {
           Console.WriteLine("Excel are not properly installed!!");

@@ -22,6 +22,35 @@ namespace CS_Exchange_Coordinate_Points_m003
         public static readonly string SPACE = " ";
         public static readonly string ID_NO_STRING = "ID_no";       // Must stay equal to the string in header of excel.
         public static readonly string GLOBAL_UCS_NAME = "Global UCS";
+        public static readonly string BOOLEAN_PART = "Tekla.Structures.Model.BooleanPart";
+
+        // Component attributes and user defined attributes (UDAs). Must be max 19 characters, the UCS index included.
+        public static readonly string USER_COORDINATE_NAME_ATTRIBUTE = "CP_NAME_ATTR";
+        public static readonly string USER_COORDINATE_REFERS_TO_UCS = "comment";          // The component hands it on to CP_X ...
+        public static readonly string USER_COORDINATE_X_NAME_USER_PROPERTY = "comment";   // ... under the same name.
+        public static readonly string USER_COORDINATE_NAME_UDA = "CP_POINT_NAME";
+        public static readonly string USER_COORDINATE_X_UDA = "CP_UDA_X";
+        public static readonly string USER_COORDINATE_Y_UDA = "CP_UDA_Y";
+        public static readonly string USER_COORDINATE_Z_WUD = "CP_Z_WUD";
+        public static readonly string USER_COORDINATE_WUD_P = "CP_WUD_P";
+        public static readonly string USER_COORDINATE_WUD_Q = "CP_WUD_Q";
+        public static readonly string USER_COORDINATE_WUD_L = "CP_WUD_L";
+        public static readonly string USER_COORDINATE_WUD_S = "CP_WUD_S";
+        public static readonly string USER_COORDINATE_WUD_H = "CP_WUD_H";
+        public static readonly string USER_COORDINATE_WITH_UCS_NAME = "CP_UCS";           // + UCS index 1 .. NO_OF_POSITIONS_TO_UDA
+        public static readonly string POSITION_COMMENT_PROPERTY_NAME = "_NAME";
+        public static readonly string POSITION_TOWADRS_X_PROPERTY_NAME = "_X";
+        public static readonly string POSITION_TOWADRS_Y_PROPERTY_NAME = "_Y";
+        public static readonly string POSITION_TOWADRS_Z_PROPERTY_NAME = "_Z";
+
+        public static readonly string TEXT_FILE_EXTENSION = ".txt";
+        public static readonly string CSV_FILE_EXTENSION = ".csv";
+        public static readonly string EXCEL_FILE_EXTENSION = ".xlsx";
+        public static readonly string DOT_CHARACTER = ".";
+        public static readonly string RIGHT_BACKSLASH = "\\";
+        public static readonly string MINUS_SIGN = "-";
+        public static readonly string UNDERLINE = "_";
+        public static readonly string ERROR_LOG_FILE_NAME = System.IO.Path.DirectorySeparatorChar + "CS003_ErrorLog.txt";  // Appended to the model path.
 
         public static readonly double INCH = 25.4;  // millimetres
 

@@ -1,0 +1,170 @@
+// Stand-in for Tekla Structures' Open API (Tekla.Structures.Model.dll): the reinforcement, in plain geometry. A bar
+// follows its polygon's points; a hooked end gets one more point, the hook's Length away along the end segment turned
+// by the hook's angle about the normal of the bar's plane. Only the members that the project calls.
+namespace Tekla.Structures.Model
+{
+    using System;
+    using System.Collections;
+    using System.Collections.Generic;
+    using System.Globalization;
+    using System.Linq;
+    using Tekla.Structures.Geometry3d;
+
+    public class RebarHookData
+    {
+        public enum RebarHookShapeEnum { NO_HOOK, HOOK_90_DEGREES, HOOK_135_DEGREES, HOOK_180_DEGREES, CUSTOM_HOOK }
+
+        public RebarHookShapeEnum Shape { get; set; }
+        public double Angle { get; set; }
+        public double Radius { get; set; }
+        public double Length { get; set; }
+
+        internal RebarHookData Copy() => (RebarHookData)MemberwiseClone();
+
+        internal double GetShapeAngle()
+        {
+            switch (Shape)
+            {
+                case RebarHookShapeEnum.HOOK_90_DEGREES: return 90.0;
+                case RebarHookShapeEnum.HOOK_135_DEGREES: return 135.0;
+                case RebarHookShapeEnum.HOOK_180_DEGREES: return 180.0;
+                default: return Angle;
+            }
+        }
+    }
+
+    public class Polygon
+    {
+        public ArrayList Points = new ArrayList();
+
+        internal Polygon Map(Matrix matrix) => new Polygon { Points = new ArrayList(Points.Cast<Point>().Select(matrix.Transform).ToList()) };
+    }
+
+    public class RebarGeometry
+    {
+        public double Diameter { get; set; }
+        public ArrayList BendingRadiuses { get; set; }
+        public PolyLine Shape { get; set; }
+    }
+
+    public abstract class Reinforcement : ModelObject
+    {
+        public string Size = "";
+        public ArrayList RadiusValues = new ArrayList();
+        public RebarHookData StartHook = new RebarHookData();
+        public RebarHookData EndHook = new RebarHookData();
+        public double StartPointOffsetValue;
+        public double EndPointOffsetValue;
+
+        internal abstract IEnumerable<Polygon> GetPolygons();
+
+        internal override void Map(Matrix matrix)
+        {
+            StartHook = StartHook.Copy();
+            EndHook = EndHook.Copy();
+        }
+
+        /// <summary>One geometry a polygon; with hooks, the hooked ends carry their hook.</summary>
+        public ArrayList GetRebarGeometries(bool withHooks)
+        {
+            var geometries = new ArrayList();
+            foreach (Polygon polygon in GetPolygons())
+            {
+                List<Point> points = polygon.Points.Cast<Point>().Select(point => new Point(point)).ToList();
+                var radiuses = new ArrayList();
+                for (int i = 1; i < points.Count - 1; i++)
+                    radiuses.Add(RadiusValues.Count == 0 ? 0.0 : (double)RadiusValues[Math.Min(i - 1, RadiusValues.Count - 1)]);
+                if (withHooks)
+                {
+                    Vector normal = GetNormal(points);
+                    if (StartHook.Shape != RebarHookData.RebarHookShapeEnum.NO_HOOK)
+                    {
+                        points.Insert(0, GetHookEnd(points[0], points[1], StartHook, normal, 1.0));
+                        radiuses.Insert(0, StartHook.Radius);
+                    }
+                    if (EndHook.Shape != RebarHookData.RebarHookShapeEnum.NO_HOOK)
+                    {
+                        points.Add(GetHookEnd(points[points.Count - 1], points[points.Count - 2], EndHook, normal, -1.0));
+                        radiuses.Add(EndHook.Radius);
+                    }
+                }
+                geometries.Add(new RebarGeometry
+                {
+                    Diameter = double.Parse(Size, CultureInfo.InvariantCulture),
+                    BendingRadiuses = radiuses,
+                    Shape = new PolyLine { Points = new ArrayList(points) }
+                });
+            }
+            return geometries;
+        }
+
+        private static Vector GetNormal(List<Point> points)
+        {
+            for (int i = 2; i < points.Count; i++)
+            {
+                Vector normal = new Vector(points[i - 1] - points[i - 2]).Cross(new Vector(points[i] - points[i - 1]));
+                if (normal.Normalize() > 1e-9)
+                    return normal;
+            }
+            return new Vector(0, 0, 1);
+        }
+
+        /// <summary>The end turned toward the bar's inner side: clockwise at the start, counter-clockwise at the end.</summary>
+        private static Point GetHookEnd(Point end, Point previous, RebarHookData hook, Vector normal, double sense)
+        {
+            var direction = new Vector(end - previous);
+            direction.Normalize();
+            Point turned = MatrixFactory.Rotate(sense * hook.GetShapeAngle() * Math.PI / 180.0, normal).Transform(direction);
+            return end + new Vector(turned) * hook.Length;
+        }
+    }
+
+    public class SingleRebar : Reinforcement
+    {
+        public Polygon Polygon = new Polygon();
+
+        internal override IEnumerable<Polygon> GetPolygons() => new[] { Polygon };
+
+        internal override void Map(Matrix matrix)
+        {
+            base.Map(matrix);
+            Polygon = Polygon.Map(matrix);
+        }
+    }
+
+    public class RebarMesh : Reinforcement
+    {
+        public Polygon Polygon = new Polygon();
+
+        internal override IEnumerable<Polygon> GetPolygons() => new[] { Polygon };
+
+        internal override void Map(Matrix matrix)
+        {
+            base.Map(matrix);
+            Polygon = Polygon.Map(matrix);
+        }
+    }
+
+    public abstract class BaseRebarGroup : Reinforcement
+    {
+        public ArrayList Polygons = new ArrayList();
+        public ArrayList Spacings = new ArrayList();
+
+        internal override IEnumerable<Polygon> GetPolygons() => Polygons.Cast<Polygon>();
+
+        internal override void Map(Matrix matrix)
+        {
+            base.Map(matrix);
+            Polygons = new ArrayList(Polygons.Cast<Polygon>().Select(polygon => polygon.Map(matrix)).ToList());
+        }
+    }
+
+    public class RebarGroup : BaseRebarGroup { }
+
+    public class CircleRebarGroup : BaseRebarGroup
+    {
+        public enum CircleRebarGroupStirrupTypeEnum { STIRRUP_TYPE_POLYGONAL, STIRRUP_TYPE_SPIRAL }
+
+        public CircleRebarGroupStirrupTypeEnum StirrupType;
+    }
+}
