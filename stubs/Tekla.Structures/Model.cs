@@ -12,7 +12,7 @@ namespace Tekla.Structures.Model
 
     public class Model
     {
-        internal static readonly Dictionary<int, ModelObject> Objects = new Dictionary<int, ModelObject>();
+        internal static readonly SortedDictionary<int, ModelObject> Objects = new SortedDictionary<int, ModelObject>();
         internal static readonly List<int> Selected = new List<int>();
         internal static TransformationPlane CurrentPlane = new TransformationPlane();
         internal static int LastId;
