@@ -55,20 +55,20 @@ namespace Tekla.Structures.Model
         public RebarHookData EndHook = new RebarHookData();
         public double StartPointOffsetValue;
         public double EndPointOffsetValue;
-
-        internal abstract IEnumerable<Polygon> GetPolygons();
+        internal ArrayList polygons = new ArrayList { new Polygon() };
 
         internal override void Map(Matrix matrix)
         {
             StartHook = StartHook.Copy();
             EndHook = EndHook.Copy();
+            polygons = new ArrayList(polygons.Cast<Polygon>().Select(polygon => polygon.Map(matrix)).ToList());
         }
 
         /// <summary>One geometry a polygon; with hooks, the hooked ends carry their hook.</summary>
         public ArrayList GetRebarGeometries(bool withHooks)
         {
             var geometries = new ArrayList();
-            foreach (Polygon polygon in GetPolygons())
+            foreach (Polygon polygon in polygons)
             {
                 List<Point> points = polygon.Points.Cast<Point>().Select(point => new Point(point)).ToList();
                 var radiuses = new ArrayList();
@@ -121,42 +121,21 @@ namespace Tekla.Structures.Model
 
     public class SingleRebar : Reinforcement
     {
-        public Polygon Polygon = new Polygon();
-
-        internal override IEnumerable<Polygon> GetPolygons() => new[] { Polygon };
-
-        internal override void Map(Matrix matrix)
-        {
-            base.Map(matrix);
-            Polygon = Polygon.Map(matrix);
-        }
+        public Polygon Polygon { get => (Polygon)polygons[0]; set => polygons[0] = value; }
     }
 
     public class RebarMesh : Reinforcement
     {
-        public Polygon Polygon = new Polygon();
-
-        internal override IEnumerable<Polygon> GetPolygons() => new[] { Polygon };
-
-        internal override void Map(Matrix matrix)
-        {
-            base.Map(matrix);
-            Polygon = Polygon.Map(matrix);
-        }
+        public Polygon Polygon { get => (Polygon)polygons[0]; set => polygons[0] = value; }
     }
 
     public abstract class BaseRebarGroup : Reinforcement
     {
-        public ArrayList Polygons = new ArrayList();
         public ArrayList Spacings = new ArrayList();
 
-        internal override IEnumerable<Polygon> GetPolygons() => Polygons.Cast<Polygon>();
+        protected BaseRebarGroup() { polygons = new ArrayList(); }
 
-        internal override void Map(Matrix matrix)
-        {
-            base.Map(matrix);
-            Polygons = new ArrayList(Polygons.Cast<Polygon>().Select(polygon => polygon.Map(matrix)).ToList());
-        }
+        public ArrayList Polygons { get => polygons; set => polygons = value; }
     }
 
     public class RebarGroup : BaseRebarGroup { }
