@@ -30,7 +30,7 @@ public class ImportExportTests : IDisposable
         Directory.CreateDirectory(modelPath);
         Environment.SetEnvironmentVariable("TEKLA_MODEL_PATH", modelPath);
         model.GetWorkPlaneHandler().SetCurrentTransformationPlane(new TransformationPlane());
-        foreach (ModelObject modelObject in All(ModelObject.ModelObjectEnum.BEAM).Concat(All(ModelObject.ModelObjectEnum.CUSTOM_PART)))
+        foreach (ModelObject modelObject in All(ModelObject.ModelObjectEnum.BEAM).Concat(All(null)))
             modelObject.Delete();
         answerer.Tick += (sender, e) =>
         {
@@ -50,10 +50,12 @@ public class ImportExportTests : IDisposable
         form.Dispose();
     }
 
-    private List<ModelObject> All(ModelObject.ModelObjectEnum type)
+    /// <summary>The objects of the type, or without one all the top-level objects.</summary>
+    private List<ModelObject> All(ModelObject.ModelObjectEnum? type)
     {
         var found = new List<ModelObject>();
-        ModelObjectEnumerator enumerator = model.GetModelObjectSelector().GetAllObjectsWithType(type);
+        ModelObjectEnumerator enumerator = type == null ? model.GetModelObjectSelector().GetAllObjects()
+            : model.GetModelObjectSelector().GetAllObjectsWithType(type.Value);
         while (enumerator.MoveNext())
             found.Add(enumerator.Current);
         return found;
@@ -229,7 +231,11 @@ public class ImportExportTests : IDisposable
         Open("Floor");
         Import(WriteFile(".csv", Row("P1", 100, 50, 10), Row("P2", -20, 30.25, 0)));
         List<Beam> imported = Points();
-        new Tekla.Structures.Model.UI.ModelObjectSelector().Select(new ArrayList { imported[1] });
+        var plate = new ContourPlate();
+        plate.Contour.ContourPoints.AddRange(new[] { new Point(990, 5, 0), new Point(990, 105, 0), new Point(890, 105, 0) });
+        plate.Insert();
+        plate.SetUserProperty(constants.USER_COORDINATE_NAME_UDA, "P3");
+        new Tekla.Structures.Model.UI.ModelObjectSelector().Select(new ArrayList { imported[1], plate });
         Get<RadioButton>(selectedOnly ? "selectedObjectsRadioButton" : "allObjectsRadioButton").Checked = true;
 
         Get<TextBox>("exportFileTextBox").Text = "points" + extension;
@@ -239,9 +245,10 @@ public class ImportExportTests : IDisposable
         Import(modelPath + constants.RIGHT_BACKSLASH + "points" + extension, "", "");
 
         List<Beam> reimported = Points().OrderBy(beam => UDA(beam, constants.USER_COORDINATE_NAME_UDA)).ToList();
-        Assert.Equal(selectedOnly ? new[] { "P2" } : new[] { "P1", "P2" }, reimported.Select(beam => UDA(beam, constants.USER_COORDINATE_NAME_UDA)));
-        AssertAt(1000 - 30.25, -20, 0, reimported.Last().StartPoint);
-        Assert.Equal("b", UDA(reimported.Last(), constants.USER_COORDINATE_Y_UDA));
+        Assert.Equal(selectedOnly ? new[] { "P2", "P3" } : new[] { "P1", "P2", "P3" }, reimported.Select(beam => UDA(beam, constants.USER_COORDINATE_NAME_UDA)));
+        AssertAt(1000 - 30.25, -20, 0, reimported[reimported.Count - 2].StartPoint);
+        Assert.Equal("b", UDA(reimported[reimported.Count - 2], constants.USER_COORDINATE_Y_UDA));
+        AssertAt(990, 5, 0, reimported.Last().StartPoint);
     }
 
     [Theory]
