@@ -39,6 +39,8 @@ namespace pelnovel
             return new Point(from.X + Math.Cos(direction) * length, from.Y + Math.Sin(direction) * length, from.Z);
         }
 
+        internal static double Dot(Point a, Point b) => a.X * b.X + a.Y * b.Y + a.Z * b.Z;
+
         public static double GetVectorLength2D(Point point) => GetVectorLength2D(point.X, point.Y);
 
         public static double GetVectorLength2D(double x, double y) => Math.Sqrt(x * x + y * y);
@@ -47,11 +49,11 @@ namespace pelnovel
         public static CoordinateSystem GetCoordinateSystemFromPolygon(List<Point> polygon)
         {
             Vector axisX = GetVectorLineSegment(polygon[0], polygon[1]);
-            double lengthX2 = Math.Pow(axisX.GetLength(), 2);
+            double lengthX2 = Dot(axisX, axisX);
             foreach (Point point in polygon.Skip(2))
             {
                 Vector toPoint = GetVectorLineSegment(polygon[0], point);
-                var axisY = new Vector(toPoint - axisX * ((toPoint.X * axisX.X + toPoint.Y * axisX.Y + toPoint.Z * axisX.Z) / lengthX2));
+                var axisY = new Vector(toPoint - axisX * (Dot(toPoint, axisX) / lengthX2));
                 if (Compare.GT(axisY.GetLength(), 0.0))
                     return new CoordinateSystem(new Point(polygon[0]), axisX, axisY);
             }
@@ -65,11 +67,11 @@ namespace pelnovel
         public static Point GetClosestPointBetweenPointAndLineSegment3D(Point point, Point start, Point end, bool withinSegment)
         {
             Vector along = GetVectorLineSegment(start, end);
-            double length2 = Math.Pow(along.GetLength(), 2);
+            double length2 = Dot(along, along);
             if (Compare.ZR(length2))
                 return new Point(start);
             Point toPoint = point - start;
-            double t = (toPoint.X * along.X + toPoint.Y * along.Y + toPoint.Z * along.Z) / length2;
+            double t = Dot(toPoint, along) / length2;
             if (withinSegment)
                 t = Math.Max(0.0, Math.Min(1.0, t));
             return start + along * t;

@@ -9,11 +9,10 @@ namespace pelnovel
         /// <summary>Where the ray (or, when ray is false, the whole line) meets the plane; null when parallel.</summary>
         public static Point RayToPlaneIntersection3D(Point origin, Vector direction, Vector normal, Point planePoint, bool ray)
         {
-            double along = direction.X * normal.X + direction.Y * normal.Y + direction.Z * normal.Z;
+            double along = Geo.Dot(direction, normal);
             if (Compare.ZR(along))
                 return null;
-            Point toPlane = planePoint - origin;
-            double t = (toPlane.X * normal.X + toPlane.Y * normal.Y + toPlane.Z * normal.Z) / along;
+            double t = Geo.Dot(planePoint - origin, normal) / along;
             if (ray && t < 0.0)
                 return null;
             return origin + direction * t;
