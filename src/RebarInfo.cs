@@ -1109,7 +1109,7 @@ namespace pelnovel
 			setPlane.Add(points);
 			Vector direction = new Vector(points[1] - points[0]);
 			direction.Z = 0.0;
-			Matrix matrix = MatrixFactory.Rotate(-(direction.GetAngleBetween(new Vector(1.0, 0.0, 0.0)) * Constants.RAD_TO_DEG * Constants.DEG_TO_RAD), new Vector(0.0, 0.0, 1000.0));
+			Matrix matrix = MatrixFactory.Rotate(-(direction.GetAngleBetween(new Vector(1.0, 0.0, 0.0)) * (direction.Y < 0.0 ? -1.0 : 1.0) * Constants.RAD_TO_DEG * Constants.DEG_TO_RAD), new Vector(0.0, 0.0, 1000.0));
 			Point yPoint = matrix.Transform(new Point(0.0, 0.0, 0.0) + new Vector(0.0, 1000.0, 0.0));
 			Point xPoint = matrix.Transform(new Point(0.0, 0.0, 0.0) + new Vector(1000.0, 0.0, 0.0));
 			Vector yAxis = new Vector(yPoint - new Point(0.0, 0.0, 0.0));

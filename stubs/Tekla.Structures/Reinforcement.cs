@@ -1,6 +1,8 @@
 // Stand-in for Tekla Structures' Open API (Tekla.Structures.Model.dll): the reinforcement, in plain geometry. A bar
 // follows its polygon's points; a hooked end gets one more point, the hook's Length away along the end segment turned
-// by the hook's angle about the normal of the bar's plane. Only the members that the project calls.
+// by the hook's angle about the normal of the bar's plane. A hook over 90° has its bend split into two equal halves, as
+// in Tekla: a second corner 2·(Radius + Diameter/2)·tan(angle/4) away along the end segment turned by half the angle,
+// then the hook's end beyond it. Each corner has the hook's Radius. Only the members that the project calls.
 namespace Tekla.Structures.Model
 {
     using System;
@@ -79,13 +81,15 @@ namespace Tekla.Structures.Model
                     Vector normal = GetNormal(points);
                     if (StartHook.Shape != RebarHookData.RebarHookShapeEnum.NO_HOOK)
                     {
-                        points.Insert(0, GetHookEnd(points[0], points[1], StartHook, normal, 1.0));
-                        radiuses.Insert(0, StartHook.Radius);
+                        List<Point> hook = GetHookPoints(points[0], points[1], StartHook, normal, 1.0);
+                        points.InsertRange(0, Enumerable.Reverse(hook));
+                        radiuses.InsertRange(0, Enumerable.Repeat(StartHook.Radius, hook.Count).ToList());
                     }
                     if (EndHook.Shape != RebarHookData.RebarHookShapeEnum.NO_HOOK)
                     {
-                        points.Add(GetHookEnd(points[points.Count - 1], points[points.Count - 2], EndHook, normal, -1.0));
-                        radiuses.Add(EndHook.Radius);
+                        List<Point> hook = GetHookPoints(points[points.Count - 1], points[points.Count - 2], EndHook, normal, -1.0);
+                        points.AddRange(hook);
+                        radiuses.AddRange(Enumerable.Repeat(EndHook.Radius, hook.Count).ToList());
                     }
                 }
                 geometries.Add(new RebarGeometry
@@ -109,13 +113,26 @@ namespace Tekla.Structures.Model
             return new Vector(0, 0, 1);
         }
 
-        /// <summary>The end turned toward the bar's inner side: clockwise at the start, counter-clockwise at the end.</summary>
-        private static Point GetHookEnd(Point end, Point previous, RebarHookData hook, Vector normal, double sense)
+        /// <summary>
+        /// The hook's points beyond the bar's end, turned toward the bar's inner side: clockwise at the start,
+        /// counter-clockwise at the end.
+        /// </summary>
+        private List<Point> GetHookPoints(Point end, Point previous, RebarHookData hook, Vector normal, double sense)
         {
             var direction = new Vector(end - previous);
             direction.Normalize();
-            Point turned = MatrixFactory.Rotate(sense * hook.GetShapeAngle() * Math.PI / 180.0, normal).Transform(direction);
-            return end + new Vector(turned) * hook.Length;
+            double angle = hook.GetShapeAngle() * Math.PI / 180.0;
+            var points = new List<Point>();
+            if (Math.Abs(angle) > Math.PI / 2.0 + 1e-9)
+            {
+                double diameter = double.Parse(Size, CultureInfo.InvariantCulture);
+                Point half = MatrixFactory.Rotate(sense * angle / 2.0, normal).Transform(direction);
+                end = end + new Vector(half) * (2.0 * (hook.Radius + diameter / 2.0) * Math.Tan(Math.Abs(angle) / 4.0));
+                points.Add(end);
+            }
+            Point turned = MatrixFactory.Rotate(sense * angle, normal).Transform(direction);
+            points.Add(end + new Vector(turned) * hook.Length);
+            return points;
         }
     }
 

@@ -44,6 +44,29 @@ public class RebarInfoTests
         Assert.Equal(90.0, info.BendingYAngles[2], 6);
     }
 
+    [Theory]
+    [InlineData(RebarHookData.RebarHookShapeEnum.HOOK_135_DEGREES, 121.3)]
+    [InlineData(RebarHookData.RebarHookShapeEnum.HOOK_180_DEGREES, 108.0)]
+    public void HookOver90DegreesIsOneSegmentAfterItsTwoHalfBends(RebarHookData.RebarHookShapeEnum shape, double hookLength)
+    {
+        var hook = new RebarHookData { Shape = shape, Radius = 32.0, Length = 100.0 };
+        var info = new RebarInfo(InsertBar(hook, new Point(0, 0, 0), new Point(1000, 0, 0)), 0);
+
+        Assert.Equal(1008.0, info[0].Length, 6);
+        Assert.Equal(hookLength, info[1].Length, 1);
+        Assert.Equal(2, info.Count);
+    }
+
+    [Fact]
+    public void FirstLegTowardMinusYGivesTheAnglesOfItsTwinTowardX()
+    {
+        var twin = new RebarInfo(InsertLBar(), 0);
+        var turned = new RebarInfo(InsertBar(null, new Point(0, 0, 0), new Point(0, -1000, 0), new Point(500, -1000, 0)), 0);
+
+        Assert.Equal(twin.BendingYAngles, turned.BendingYAngles);
+        Assert.Equal(twin.RotationXAngles, turned.RotationXAngles);
+    }
+
     [Fact]
     public void ReverseTurnsSegmentsAndLongestIndex()
     {
