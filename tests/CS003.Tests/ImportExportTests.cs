@@ -222,10 +222,10 @@ public class ImportExportTests : IDisposable
     }
 
     [Theory]
-    [InlineData(".csv", false)]
-    [InlineData(".txt", true)]
-    [InlineData(".xlsx", false)]
-    public void ExportedPartsReimportToTheSamePoints(string extension, bool selectedOnly)
+    [InlineData(".csv", false, false)]
+    [InlineData(".txt", true, false)]
+    [InlineData(".xlsx", false, true)]
+    public void ExportedPartsReimportToTheSamePoints(string extension, bool selectedOnly, bool chosenFolder)
     {
         InsertFloorUCS();
         Open("Floor");
@@ -238,11 +238,13 @@ public class ImportExportTests : IDisposable
         new Tekla.Structures.Model.UI.ModelObjectSelector().Select(new ArrayList { imported[1], plate });
         Get<RadioButton>(selectedOnly ? "selectedObjectsRadioButton" : "allObjectsRadioButton").Checked = true;
 
-        Get<TextBox>("exportFileTextBox").Text = "points" + extension;
+        string folder = chosenFolder ? Directory.CreateDirectory(Path.Combine(Path.GetDirectoryName(modelPath), "exports")).FullName : modelPath;
+
+        Get<TextBox>("exportFileTextBox").Text = chosenFolder ? Path.Combine(folder, "points" + extension) : "points" + extension;
         CheckUCSs();
         Get<Button>("exportButton").PerformClick();
         imported.ForEach(beam => beam.Delete());
-        Import(modelPath + constants.RIGHT_BACKSLASH + "points" + extension, "", "");
+        Import(Path.Combine(folder, "points" + extension));
 
         List<Beam> reimported = Points().OrderBy(beam => UDA(beam, constants.USER_COORDINATE_NAME_UDA)).ToList();
         Assert.Equal(selectedOnly ? new[] { "P2", "P3" } : new[] { "P1", "P2", "P3" }, reimported.Select(beam => UDA(beam, constants.USER_COORDINATE_NAME_UDA)));
@@ -313,7 +315,7 @@ public class ImportExportTests : IDisposable
         CheckUCSs();
         Get<Button>("exportButton").PerformClick();
 
-        string[] row = File.ReadAllLines(modelPath + constants.RIGHT_BACKSLASH + "points.csv").Select(line => line.Split(';')).Single(cells => cells[1] == "P1");
+        string[] row = File.ReadAllLines(Path.Combine(modelPath, "points.csv")).Select(line => line.Split(';')).Single(cells => cells[1] == "P1");
         Assert.Equal(new[] { "1,235", "0,000", "0,000" }, row.Skip(10));
     }
 

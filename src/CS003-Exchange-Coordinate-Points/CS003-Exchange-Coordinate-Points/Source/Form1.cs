@@ -114,7 +114,7 @@ namespace CS_Exchange_Coordinate_Points_m003
 
     private void exportButton_Click(object sender, EventArgs e)
     {
-      importExport.WriteToFile(exportFileTextBox.Text, timeCheckBox, dateCheckBox, exportCheckedListBox,
+      importExport.WriteToFile(exportFileTextBox.Text.Replace(Path.DirectorySeparatorChar, '\\'), timeCheckBox, dateCheckBox, exportCheckedListBox,
         decimalsNumericUpDown.Value.ToString(), decimalSeparatorComboBox.SelectedIndex, unitsComboBox.SelectedIndex,
         separatorComboBox.SelectedIndex, unitsCheckBox.Checked, decimalsCheckBox.Checked, decimalSeparatorCheckBox.Checked,
         selectedObjectsRadioButton.Checked, allObjectsRadioButton.Checked);

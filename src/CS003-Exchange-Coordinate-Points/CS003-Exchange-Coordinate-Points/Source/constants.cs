@@ -47,7 +47,7 @@ namespace CS_Exchange_Coordinate_Points_m003
         public static readonly string CSV_FILE_EXTENSION = ".csv";
         public static readonly string EXCEL_FILE_EXTENSION = ".xlsx";
         public static readonly string DOT_CHARACTER = ".";
-        public static readonly string RIGHT_BACKSLASH = "\\";
+        public static readonly string RIGHT_BACKSLASH = System.IO.Path.DirectorySeparatorChar.ToString();
         public static readonly string MINUS_SIGN = "-";
         public static readonly string UNDERLINE = "_";
         public static readonly string ERROR_LOG_FILE_NAME = System.IO.Path.DirectorySeparatorChar + "CS003_ErrorLog.txt";  // Appended to the model path.
