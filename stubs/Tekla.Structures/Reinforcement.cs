@@ -70,6 +70,7 @@ namespace Tekla.Structures.Model
         public ArrayList GetRebarGeometries(bool withHooks)
         {
             var geometries = new ArrayList();
+            double diameter = double.Parse(Size, CultureInfo.InvariantCulture);
             foreach (Polygon polygon in polygons)
             {
                 List<Point> points = polygon.Points.Cast<Point>().Select(point => new Point(point)).ToList();
@@ -81,20 +82,20 @@ namespace Tekla.Structures.Model
                     Vector normal = GetNormal(points);
                     if (StartHook.Shape != RebarHookData.RebarHookShapeEnum.NO_HOOK)
                     {
-                        List<Point> hook = GetHookPoints(points[0], points[1], StartHook, normal, 1.0);
+                        List<Point> hook = GetHookPoints(points[0], points[1], StartHook, diameter, normal, 1.0);
                         points.InsertRange(0, Enumerable.Reverse(hook));
                         radiuses.InsertRange(0, Enumerable.Repeat(StartHook.Radius, hook.Count).ToList());
                     }
                     if (EndHook.Shape != RebarHookData.RebarHookShapeEnum.NO_HOOK)
                     {
-                        List<Point> hook = GetHookPoints(points[points.Count - 1], points[points.Count - 2], EndHook, normal, -1.0);
+                        List<Point> hook = GetHookPoints(points[points.Count - 1], points[points.Count - 2], EndHook, diameter, normal, -1.0);
                         points.AddRange(hook);
                         radiuses.AddRange(Enumerable.Repeat(EndHook.Radius, hook.Count).ToList());
                     }
                 }
                 geometries.Add(new RebarGeometry
                 {
-                    Diameter = double.Parse(Size, CultureInfo.InvariantCulture),
+                    Diameter = diameter,
                     BendingRadiuses = radiuses,
                     Shape = new PolyLine { Points = new ArrayList(points) }
                 });
@@ -117,7 +118,7 @@ namespace Tekla.Structures.Model
         /// The hook's points beyond the bar's end, turned toward the bar's inner side: clockwise at the start,
         /// counter-clockwise at the end.
         /// </summary>
-        private List<Point> GetHookPoints(Point end, Point previous, RebarHookData hook, Vector normal, double sense)
+        private static List<Point> GetHookPoints(Point end, Point previous, RebarHookData hook, double diameter, Vector normal, double sense)
         {
             var direction = new Vector(end - previous);
             direction.Normalize();
@@ -125,7 +126,6 @@ namespace Tekla.Structures.Model
             var points = new List<Point>();
             if (Math.Abs(angle) > Math.PI / 2.0 + 1e-9)
             {
-                double diameter = double.Parse(Size, CultureInfo.InvariantCulture);
                 Point half = MatrixFactory.Rotate(sense * angle / 2.0, normal).Transform(direction);
                 end = end + new Vector(half) * (2.0 * (hook.Radius + diameter / 2.0) * Math.Tan(Math.Abs(angle) / 4.0));
                 points.Add(end);
