@@ -23,7 +23,7 @@ namespace pelnovel
 		public void Add(IEnumerable<Point> newPoints)
 		{
 			foreach (Point point in newPoints)
-				if (!points.Contains(point))
+				if (!points.Exists(registered => ReferenceEquals(registered, point)))
 					points.Add(point);
 		}
 

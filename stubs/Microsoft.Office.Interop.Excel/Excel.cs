@@ -1,49 +1,76 @@
 // Replacement for Microsoft.Office.Interop.Excel, Office's COM interface to a running Excel: no registry serves it and
 // Mono can't start COM servers. Only the members that the project calls; the .xlsx files are read and written for real
-// through ClosedXML.
+// through ClosedXML. As in Excel, an opened workbook keeps its file from being written until it is closed, and SaveAs
+// over an existing file fails while the application's alerts are on, since a hidden Excel has no one to answer them.
 namespace Microsoft.Office.Interop.Excel
 {
     using System;
     using System.Globalization;
+    using System.IO;
+    using System.Runtime.InteropServices;
     using ClosedXML.Excel;
 
     public class Application
     {
+        public Application() { Workbooks = new Workbooks(this); }
+
         public bool Visible { get; set; }
-        public Workbooks Workbooks { get; } = new Workbooks();
+        public bool DisplayAlerts { get; set; } = true;
+        public Workbooks Workbooks { get; }
 
         public void Quit() { }
     }
 
     public class Workbooks
     {
+        private readonly Application application;
+
+        internal Workbooks(Application owner) { application = owner; }
+
         /// <summary>Opens the file; the further arguments of Excel's Open are accepted and left alone.</summary>
-        public Workbook Open(string Filename, params object[] options) => new Workbook(new XLWorkbook(Filename));
+        public Workbook Open(string Filename, params object[] options)
+        {
+            FileStream file = File.Open(Filename, FileMode.Open, FileAccess.Read, FileShare.Read);
+            return new Workbook(application, new XLWorkbook(file), file);
+        }
 
         /// <summary>A new workbook with one sheet, as Excel makes it.</summary>
         public Workbook Add()
         {
             var book = new XLWorkbook();
             book.AddWorksheet("Sheet1");
-            return new Workbook(book);
+            return new Workbook(application, book, null);
         }
     }
 
     public class Workbook
     {
+        private readonly Application application;
         private readonly XLWorkbook book;
+        private readonly FileStream file;
 
-        internal Workbook(XLWorkbook workbook)
+        internal Workbook(Application owner, XLWorkbook workbook, FileStream openedFile)
         {
+            application = owner;
             book = workbook;
+            file = openedFile;
             Sheets = new Sheets(workbook);
         }
 
         public Sheets Sheets { get; }
 
-        public void SaveAs(string Filename) { book.SaveAs(Filename); }
+        public void SaveAs(string Filename)
+        {
+            if (application.DisplayAlerts && File.Exists(Filename))
+                throw new COMException("A file named '" + Filename + "' already exists and replacing it was not confirmed.");
+            book.SaveAs(Filename);
+        }
 
-        public void Close() { book.Dispose(); }
+        public void Close(object SaveChanges = null)
+        {
+            book.Dispose();
+            file?.Dispose();
+        }
     }
 
     public class Sheets

@@ -177,13 +177,22 @@ public class ImportExportTests : IDisposable
     }
 
     [Fact]
-    public void ExcelFileFillsTheSheetBox()
+    public void ExcelFileFillsTheSheetBoxAndStaysFreeToWrite()
     {
         Open();
-        Get<TextBox>("importFileTextBox").Text = WriteFile(".xlsx", Row("P1", 0, 0, 0));
+        string file = WriteFile(".xlsx", Row("P1", 0, 0, 0));
+        Get<TextBox>("importFileTextBox").Text = file;
 
         Assert.Equal(new[] { "Points", "Other" }, Get<ComboBox>("importSheetComboBox").Items.Cast<string>());
         Assert.Equal("Points", Get<ComboBox>("importSheetComboBox").Text);
+        File.OpenWrite(file).Dispose();
+        using (var edited = new XLWorkbook())
+        {
+            edited.AddWorksheet("Renamed");
+            edited.SaveAs(file);
+        }
+        Assert.ThrowsAny<Exception>(() => Get<Button>("importButton").PerformClick());
+        File.OpenWrite(file).Dispose();
     }
 
     [Theory]
@@ -239,6 +248,8 @@ public class ImportExportTests : IDisposable
         Get<RadioButton>(selectedOnly ? "selectedObjectsRadioButton" : "allObjectsRadioButton").Checked = true;
 
         string folder = chosenFolder ? Directory.CreateDirectory(Path.Combine(Path.GetDirectoryName(modelPath), "exports")).FullName : modelPath;
+        if (chosenFolder)
+            File.WriteAllText(Path.Combine(folder, "points" + extension), "");
 
         Get<TextBox>("exportFileTextBox").Text = chosenFolder ? Path.Combine(folder, "points" + extension) : "points" + extension;
         CheckUCSs();

@@ -35,15 +35,17 @@ namespace CS_Exchange_Coordinate_Points_m003
     public ArrayList ReadSheetsNames(string pathToImportFile)
     {
       ArrayList arraylist = new ArrayList();
+      Microsoft.Office.Interop.Excel.Application excelApp = null;
+      Microsoft.Office.Interop.Excel.Workbook excelWorkbook = null;
       try
       {
-        Microsoft.Office.Interop.Excel.Application excelApp = new Microsoft.Office.Interop.Excel.Application();
+        excelApp = new Microsoft.Office.Interop.Excel.Application();
         if (excelApp == null)
         {
           Console.WriteLine("Excel are not properly installed!!");
         }
         excelApp.Visible = false;
-        Microsoft.Office.Interop.Excel.Workbook excelWorkbook = excelApp.Workbooks.Open(pathToImportFile, Type.Missing, Type.Missing, Type.Missing,
+        excelWorkbook = excelApp.Workbooks.Open(pathToImportFile, Type.Missing, Type.Missing, Type.Missing,
                  Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing,
                  Type.Missing, Type.Missing);
         
@@ -60,6 +62,13 @@ namespace CS_Exchange_Coordinate_Points_m003
       catch (Exception ex)
       {
         MessageBox.Show(ex.ToString());
+      }
+      finally
+      {
+        if (excelWorkbook != null)
+          excelWorkbook.Close(false);
+        if (excelApp != null)
+          excelApp.Quit();
       }
       return arraylist;
     }

@@ -56,20 +56,28 @@ namespace CS_Exchange_Coordinate_Points_m003
 
       Excel.Application excelApp = new Excel.Application();
       excelApp.Visible = false;
-      Excel.Workbook workbook = excelApp.Workbooks.Open(importFileName);
-      Excel.Worksheet sheet = (Excel.Worksheet)workbook.Sheets[importFileSheet];
-      int rowCount = sheet.UsedRange.Rows.Count;
-      int columnCount = sheet.UsedRange.Columns.Count;
+      Excel.Workbook workbook = null;
       List<string[]> rows = new List<string[]>();
-      for (int row = 1; row <= rowCount; row++)
+      try
       {
-        string[] cells = new string[columnCount];
-        for (int column = 1; column <= columnCount; column++)
-          cells[column - 1] = Convert.ToString(((Excel.Range)sheet.Cells[row, column]).Value2, CultureInfo.InvariantCulture);
-        rows.Add(cells);
+        workbook = excelApp.Workbooks.Open(importFileName);
+        Excel.Worksheet sheet = (Excel.Worksheet)workbook.Sheets[importFileSheet];
+        int rowCount = sheet.UsedRange.Rows.Count;
+        int columnCount = sheet.UsedRange.Columns.Count;
+        for (int row = 1; row <= rowCount; row++)
+        {
+          string[] cells = new string[columnCount];
+          for (int column = 1; column <= columnCount; column++)
+            cells[column - 1] = Convert.ToString(((Excel.Range)sheet.Cells[row, column]).Value2, CultureInfo.InvariantCulture);
+          rows.Add(cells);
+        }
       }
-      workbook.Close();
-      excelApp.Quit();
+      finally
+      {
+        if (workbook != null)
+          workbook.Close(false);
+        excelApp.Quit();
+      }
 
       return GetImportFileRows(rows, constants.FIRST_EXCEL_ROW_NO, startRow, endRow, importFileName, modelPath, ref allOk);
     }
@@ -181,14 +189,21 @@ namespace CS_Exchange_Coordinate_Points_m003
 
       Excel.Application excelApp = new Excel.Application();
       excelApp.Visible = false;
+      excelApp.DisplayAlerts = false;
       Excel.Workbook workbook = excelApp.Workbooks.Add();
-      Excel.Worksheet sheet = (Excel.Worksheet)workbook.Sheets[1];
-      for (int row = 0; row < rows.Count; row++)
-        for (int column = 0; column < rows[row].Length; column++)
-          ((Excel.Range)sheet.Cells[row + 1, column + 1]).Value2 = rows[row][column];
-      workbook.SaveAs(fileName);
-      workbook.Close();
-      excelApp.Quit();
+      try
+      {
+        Excel.Worksheet sheet = (Excel.Worksheet)workbook.Sheets[1];
+        for (int row = 0; row < rows.Count; row++)
+          for (int column = 0; column < rows[row].Length; column++)
+            ((Excel.Range)sheet.Cells[row + 1, column + 1]).Value2 = rows[row][column];
+        workbook.SaveAs(fileName);
+      }
+      finally
+      {
+        workbook.Close(false);
+        excelApp.Quit();
+      }
     }
 
 
