@@ -248,14 +248,15 @@ public class ImportExportTests : IDisposable
         Get<RadioButton>(selectedOnly ? "selectedObjectsRadioButton" : "allObjectsRadioButton").Checked = true;
 
         string folder = chosenFolder ? Directory.CreateDirectory(Path.Combine(Path.GetDirectoryName(modelPath), "exports")).FullName : modelPath;
+        string exported = Path.Combine(folder, "points" + extension);
         if (chosenFolder)
-            File.WriteAllText(Path.Combine(folder, "points" + extension), "");
+            File.WriteAllText(exported, "");
 
-        Get<TextBox>("exportFileTextBox").Text = chosenFolder ? Path.Combine(folder, "points" + extension) : "points" + extension;
+        Get<TextBox>("exportFileTextBox").Text = chosenFolder ? exported : "points" + extension;
         CheckUCSs();
         Get<Button>("exportButton").PerformClick();
         imported.ForEach(beam => beam.Delete());
-        Import(Path.Combine(folder, "points" + extension));
+        Import(exported);
 
         List<Beam> reimported = Points().OrderBy(beam => UDA(beam, constants.USER_COORDINATE_NAME_UDA)).ToList();
         Assert.Equal(selectedOnly ? new[] { "P2", "P3" } : new[] { "P1", "P2", "P3" }, reimported.Select(beam => UDA(beam, constants.USER_COORDINATE_NAME_UDA)));
