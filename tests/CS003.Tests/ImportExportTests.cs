@@ -214,7 +214,7 @@ public class ImportExportTests : IDisposable
         Assert.Equal("P1", UDA(point, constants.USER_COORDINATE_NAME_UDA));
         Assert.Equal("h", UDA(point, constants.USER_COORDINATE_WUD_H));
         Assert.Equal("Floor", UDA(point, constants.USER_COORDINATE_WITH_UCS_NAME + 1 + constants.POSITION_COMMENT_PROPERTY_NAME));
-        Assert.Equal("100.5", UDA(point, constants.USER_COORDINATE_WITH_UCS_NAME + 1 + constants.POSITION_TOWADRS_X_PROPERTY_NAME).Replace(',', '.'));
+        Assert.Equal("100.5", UDA(point, constants.USER_COORDINATE_WITH_UCS_NAME + 1 + constants.POSITION_TOWARDS_X_PROPERTY_NAME).Replace(',', '.'));
         Assert.Equal(constants.IMPORTCOMPLETED, Get<Label>("statusLabel").Text);
     }
 

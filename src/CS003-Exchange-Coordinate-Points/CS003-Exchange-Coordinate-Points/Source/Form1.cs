@@ -16,15 +16,15 @@ namespace CS_Exchange_Coordinate_Points_m003
     public List<UCSData> listUCSData = new List<UCSData>();
     public ImportExport importExport;
     private Tekla.Structures.Model.Model TSmodel;
-    private CSLocalization CHANGETXTname;
+    private CSLocalization localization;
 
 
     public Form1()
     {
       InitializeComponent();
       TSmodel = new Tekla.Structures.Model.Model();
-      CHANGETXTname = new CSLocalization();
-      importExport = new ImportExport(this, TSmodel, CHANGETXTname);
+      localization = new CSLocalization();
+      importExport = new ImportExport(this, TSmodel, localization);
     }
 
 
@@ -100,7 +100,7 @@ namespace CS_Exchange_Coordinate_Points_m003
       importExport.ImportData(ref allOk, importFileTextBox.Text, importSheetComboBox.Text, startRowTextBox.Text, endRowTextBox.Text,
         importCheckedListBox, exportCheckedListBox, writeToUDACheckBox, unitsComboBox.SelectedIndex, unitsCheckBox.Checked,
         decimalsCheckBox.Checked ? decimalsNumericUpDown.Value.ToString() : "");
-      statusLabel.Text = CHANGETXTname.GetText(constants.IMPORTCOMPLETED);
+      statusLabel.Text = localization.GetText(constants.IMPORTCOMPLETED);
     }
 
 
@@ -118,7 +118,7 @@ namespace CS_Exchange_Coordinate_Points_m003
         decimalsNumericUpDown.Value.ToString(), decimalSeparatorComboBox.SelectedIndex, unitsComboBox.SelectedIndex,
         separatorComboBox.SelectedIndex, unitsCheckBox.Checked, decimalsCheckBox.Checked, decimalSeparatorCheckBox.Checked,
         selectedObjectsRadioButton.Checked, allObjectsRadioButton.Checked);
-      statusLabel.Text = CHANGETXTname.GetText(constants.EXPORTCOMPLETED);
+      statusLabel.Text = localization.GetText(constants.EXPORTCOMPLETED);
     }
   }
 }

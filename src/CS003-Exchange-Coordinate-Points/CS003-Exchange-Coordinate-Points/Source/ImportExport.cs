@@ -20,15 +20,15 @@ namespace CS_Exchange_Coordinate_Points_m003
 
     public Beam selectedBeam;
     public List<ImportFileRow> importFileRowList;
-    private CSLocalization CHANGETXTname;
+    private CSLocalization localization;
 
 
     public ImportExport(Form1 form, Tekla.Structures.Model.Model model, CSLocalization localization)
     {
       controllingForm = form;
       TSmodel = model;
-      CHANGETXTname = localization;
-      readWriteFile = new ReadWriteFile(model, CHANGETXTname);
+      this.localization = localization;
+      readWriteFile = new ReadWriteFile(model, localization);
     }
 
 
@@ -49,11 +49,10 @@ namespace CS_Exchange_Coordinate_Points_m003
                  Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing,
                  Type.Missing, Type.Missing);
         
-        Microsoft.Office.Interop.Excel.Workbook book = excelWorkbook;
-        for (int i = 0; i < book.Sheets.Count; i++)
+        for (int i = 0; i < excelWorkbook.Sheets.Count; i++)
         {
           Microsoft.Office.Interop.Excel.Worksheet sheet;
-          sheet = book.Sheets[i + 1] as Microsoft.Office.Interop.Excel.Worksheet;
+          sheet = excelWorkbook.Sheets[i + 1] as Microsoft.Office.Interop.Excel.Worksheet;
           if (sheet == null)
             continue;
           arraylist.Add(sheet.Name);
@@ -95,9 +94,7 @@ namespace CS_Exchange_Coordinate_Points_m003
       controllingForm.FillCheckListsUCS();
 
       List<UCSData> checkedListUCSData;
-      TransformationPlane oldPlane = new TransformationPlane();
-
-      oldPlane = ChangeToCoord(new TransformationPlane());
+      TransformationPlane oldPlane = ChangeToCoord(new TransformationPlane());
 
       int startRow = GetExcelRowFromText(startRowText);
       int endRow = GetExcelRowFromText(endRowText);
@@ -180,7 +177,7 @@ namespace CS_Exchange_Coordinate_Points_m003
         {
           globalUCS = CreateUCS(listUCSData[i]);
 
-          CustomPart cp = (TSmodel.SelectModelObject(globalUCS.Identifier) as CustomPart);
+          CustomPart cp = TSmodel.SelectModelObject(globalUCS.Identifier) as CustomPart;
           listUCSData[i] = GetUCSData(cp);
 
           int insertOfGlobalUCS = importCheckedList.Items.IndexOf(constants.GLOBAL_UCS_NAME);
@@ -248,7 +245,7 @@ namespace CS_Exchange_Coordinate_Points_m003
     public Beam CreateObjectCopy(ImportFileRow actualRow, Beam selectedBeam, int actualUCSNumber, string optDecimalNumber,
       int divideUnitsIndex, bool checkUnits, ref AllOk allOk)
     {
-      Beam copiedBeam = (Beam)pelnovel.Model.CopyBeam(selectedBeam);
+      Beam copiedBeam = pelnovel.Model.CopyBeam(selectedBeam);
 
       double part_of_a_meter = 1;
       Vector selectedBeamVector = new Vector(selectedBeam.EndPoint - selectedBeam.StartPoint);
@@ -306,10 +303,10 @@ namespace CS_Exchange_Coordinate_Points_m003
       /// If no file name is given, display error message
       if (pathArray[pathArray.Length - 1] == "")
       {
-        MessageBox.Show(CHANGETXTname.GetText(constants.NOFILE));
+        MessageBox.Show(localization.GetText(constants.NOFILE));
         var errorStream = new StreamWriter(new FileStream(TSmodel.GetInfo().ModelPath + constants.ERROR_LOG_FILE_NAME,
           FileMode.Append, FileAccess.Write));
-        errorStream.WriteLine(CHANGETXTname.GetText(constants.NOFILE));
+        errorStream.WriteLine(localization.GetText(constants.NOFILE));
         errorStream.Close();
         allOk.allDone = false;
         return;
@@ -429,20 +426,17 @@ namespace CS_Exchange_Coordinate_Points_m003
 
         if (model.ToString() == "Tekla.Structures.Model.Beam")
         {
-          Beam part_Model = model as Beam;
-          filteredModel.Add(part_Model);
+          filteredModel.Add(model);
         }
         else
         if (model.ToString() == "Tekla.Structures.Model.ContourPlate")
         {
-          var plate = model as ContourPlate;
-          filteredModel.Add(plate);
+          filteredModel.Add(model);
         }
         else
         if (model.ToString() == "Tekla.Structures.Model.PolyBeam")
         {
-          var polybeam = model as PolyBeam;
-          filteredModel.Add(polybeam);
+          filteredModel.Add(model);
         }
       }
       IComparer myComparer = new myCompare();
@@ -454,10 +448,10 @@ namespace CS_Exchange_Coordinate_Points_m003
     public bool HandleDuplicitiesInTheModel(ref Beam copiedBeam, ImportFileRow actualRow, string optDecimalNumber,
       ref AllOk allOk)
     {
-      var allBeats = TSmodel.GetModelObjectSelector().GetAllObjectsWithType(ModelObject.ModelObjectEnum.BEAM);
-      while (allBeats.MoveNext())
+      var allBeams = TSmodel.GetModelObjectSelector().GetAllObjectsWithType(ModelObject.ModelObjectEnum.BEAM);
+      while (allBeams.MoveNext())
       {
-        Beam originalBeam = allBeats.Current as Beam;
+        Beam originalBeam = allBeams.Current as Beam;
         if (originalBeam == null) continue;
 
         int oldModelID = originalBeam.Identifier.ID;
@@ -467,8 +461,8 @@ namespace CS_Exchange_Coordinate_Points_m003
         if (AreTwoBeamsIdentical(copiedBeam, originalBeam))
         {
           DialogResult message = MessageBox.Show(
-            CHANGETXTname.GetText(constants.EXISTSIMILAR) + actualRow.cpName + CHANGETXTname.GetText(constants.ISBEINGCREATED),
-            CHANGETXTname.GetText(constants.TSCREATE), MessageBoxButtons.YesNoCancel);
+            localization.GetText(constants.EXISTSIMILAR) + actualRow.cpName + localization.GetText(constants.ISBEINGCREATED),
+            localization.GetText(constants.TSCREATE), MessageBoxButtons.YesNoCancel);
 
           string modelFileName = TSmodel.GetInfo().ModelPath;
           modelFileName += constants.ERROR_LOG_FILE_NAME;
@@ -513,11 +507,11 @@ namespace CS_Exchange_Coordinate_Points_m003
 
     public bool IsAnotherObjectWithTheSameNameInTheModel(string cpName, Beam originalBeam)
     {
-      var allBeats = TSmodel.GetModelObjectSelector().GetAllObjectsWithType(ModelObject.ModelObjectEnum.BEAM);
+      var allBeams = TSmodel.GetModelObjectSelector().GetAllObjectsWithType(ModelObject.ModelObjectEnum.BEAM);
 
-      while (allBeats.MoveNext())
+      while (allBeams.MoveNext())
       {
-        Beam tmpFoundBeam = allBeats.Current as Beam;
+        Beam tmpFoundBeam = allBeams.Current as Beam;
         if (tmpFoundBeam == null) continue;
         string beamName = "";
 
@@ -568,11 +562,11 @@ namespace CS_Exchange_Coordinate_Points_m003
         for (int b = 0; b < listOfCopies.Count; b++)
         {
           listOfCopies[b].SetUserProperty(UCS_ID_this + constants.POSITION_COMMENT_PROPERTY_NAME, ucsTemp.UCS_X_comment);
-          listOfCopies[b].SetUserProperty(UCS_ID_this + constants.POSITION_TOWADRS_X_PROPERTY_NAME,
+          listOfCopies[b].SetUserProperty(UCS_ID_this + constants.POSITION_TOWARDS_X_PROPERTY_NAME,
             Math.Round(listOfCopies[b].StartPoint.X, 4, MidpointRounding.AwayFromZero).ToString());
-          listOfCopies[b].SetUserProperty(UCS_ID_this + constants.POSITION_TOWADRS_Y_PROPERTY_NAME,
+          listOfCopies[b].SetUserProperty(UCS_ID_this + constants.POSITION_TOWARDS_Y_PROPERTY_NAME,
             Math.Round(listOfCopies[b].StartPoint.Y, 4, MidpointRounding.AwayFromZero).ToString());
-          listOfCopies[b].SetUserProperty(UCS_ID_this + constants.POSITION_TOWADRS_Z_PROPERTY_NAME,
+          listOfCopies[b].SetUserProperty(UCS_ID_this + constants.POSITION_TOWARDS_Z_PROPERTY_NAME,
             Math.Round(listOfCopies[b].StartPoint.Z, 4, MidpointRounding.AwayFromZero).ToString());
         }
         setPlane.End();

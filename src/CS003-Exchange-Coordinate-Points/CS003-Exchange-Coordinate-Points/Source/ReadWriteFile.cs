@@ -27,13 +27,13 @@ namespace CS_Exchange_Coordinate_Points_m003
     private static readonly int FIRST_COORDINATE_COLUMN = 2 + constants.NO_OF_USES_IN_EXCEL;
 
     private Tekla.Structures.Model.Model TSmodel;
-    private CSLocalization CHANGETXTname;
+    private CSLocalization localization;
 
 
     public ReadWriteFile(Tekla.Structures.Model.Model model, CSLocalization localization)
     {
       TSmodel = model;
-      CHANGETXTname = localization;
+      this.localization = localization;
     }
 
 
@@ -109,9 +109,9 @@ namespace CS_Exchange_Coordinate_Points_m003
         }
         if (wrongColumn != 0)
         {
-          ReportError(modelPath, ref allOk, CHANGETXTname.GetText(constants.WRONGFILE) + CHANGETXTname.GetText(constants.LINE) +
-            rowNo.ToString() + CHANGETXTname.GetText(constants.COLUMN) + wrongColumn.ToString() + Environment.NewLine +
-            CHANGETXTname.GetText(constants.FILE) + importFileName);
+          ReportError(modelPath, ref allOk, localization.GetText(constants.WRONGFILE) + localization.GetText(constants.LINE) +
+            rowNo.ToString() + localization.GetText(constants.COLUMN) + wrongColumn.ToString() + Environment.NewLine +
+            localization.GetText(constants.FILE) + importFileName);
           continue;
         }
 
@@ -129,7 +129,7 @@ namespace CS_Exchange_Coordinate_Points_m003
 
     private List<ImportFileRow> ReportMissingFile(string modelPath, ref AllOk allOk)
     {
-      ReportError(modelPath, ref allOk, CHANGETXTname.GetText(constants.NOFILE));
+      ReportError(modelPath, ref allOk, localization.GetText(constants.NOFILE));
       return new List<ImportFileRow>();
     }
 

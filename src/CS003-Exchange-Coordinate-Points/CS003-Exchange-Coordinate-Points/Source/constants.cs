@@ -39,9 +39,9 @@ namespace CS_Exchange_Coordinate_Points_m003
         public static readonly string USER_COORDINATE_WUD_H = "CP_WUD_H";
         public static readonly string USER_COORDINATE_WITH_UCS_NAME = "CP_UCS";           // + UCS index 1 .. NO_OF_POSITIONS_TO_UDA
         public static readonly string POSITION_COMMENT_PROPERTY_NAME = "_NAME";
-        public static readonly string POSITION_TOWADRS_X_PROPERTY_NAME = "_X";
-        public static readonly string POSITION_TOWADRS_Y_PROPERTY_NAME = "_Y";
-        public static readonly string POSITION_TOWADRS_Z_PROPERTY_NAME = "_Z";
+        public static readonly string POSITION_TOWARDS_X_PROPERTY_NAME = "_X";
+        public static readonly string POSITION_TOWARDS_Y_PROPERTY_NAME = "_Y";
+        public static readonly string POSITION_TOWARDS_Z_PROPERTY_NAME = "_Z";
 
         public static readonly string TEXT_FILE_EXTENSION = ".txt";
         public static readonly string CSV_FILE_EXTENSION = ".csv";
