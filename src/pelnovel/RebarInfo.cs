@@ -133,15 +133,15 @@ namespace pelnovel
 				EndHook.Shape = RebarHookData.RebarHookShapeEnum.NO_HOOK;
 				if (BendingRadiuses.Count > 0)
 				{
-					bool flag = true;
-					for (int i = 1; i < BendingRadiuses.Count && flag; i++)
+					bool sameRadiuses = true;
+					for (int i = 1; i < BendingRadiuses.Count && sameRadiuses; i++)
 					{
 						if (Compare.NE((double)BendingRadiuses[i - 1], (double)BendingRadiuses[i]))
 						{
-							flag = false;
+							sameRadiuses = false;
 						}
 					}
-					if (flag)
+					if (sameRadiuses)
 					{
 						MandrelSize = (double)BendingRadiuses[0] * 2.0;
 					}
@@ -174,13 +174,13 @@ namespace pelnovel
 					StartHook = circleRebarGroup.StartHook;
 					EndHook = circleRebarGroup.EndHook;
 				}
-				List<Point> source = Geo.ConvertPolygon(rebarGeometryNoHooks);
-				List<Point> source2 = Geo.ConvertPolygon(Shape);
-				if (Geo.CompareTwoPoints3D(source.First(), source2.First()))
+				List<Point> pointsWithoutHooks = Geo.ConvertPolygon(rebarGeometryNoHooks);
+				List<Point> pointsWithHooks = Geo.ConvertPolygon(Shape);
+				if (Geo.CompareTwoPoints3D(pointsWithoutHooks.First(), pointsWithHooks.First()))
 				{
 					StartHook.Shape = RebarHookData.RebarHookShapeEnum.NO_HOOK;
 				}
-				if (Geo.CompareTwoPoints3D(source.Last(), source2.Last()))
+				if (Geo.CompareTwoPoints3D(pointsWithoutHooks.Last(), pointsWithHooks.Last()))
 				{
 					EndHook.Shape = RebarHookData.RebarHookShapeEnum.NO_HOOK;
 				}
@@ -199,13 +199,13 @@ namespace pelnovel
 
 			public Tuple<bool, bool> UpdatePoints()
 			{
-				bool operation = UpdateRebarHook(StartHook);
+				bool startBendRemoved = UpdateRebarHook(StartHook);
 				BendingRadiuses.Reverse();
 				Shape.Points.Reverse();
-				bool operation2 = UpdateRebarHook(EndHook);
+				bool endBendRemoved = UpdateRebarHook(EndHook);
 				BendingRadiuses.Reverse();
 				Shape.Points.Reverse();
-				return new Tuple<bool, bool>(operation, operation2);
+				return new Tuple<bool, bool>(startBendRemoved, endBendRemoved);
 			}
 
 			private bool UpdateRebarHook(RebarHookData rebarHook)
@@ -339,18 +339,18 @@ namespace pelnovel
 				{
 					return null;
 				}
-				int num = 0;
-				double num2 = 0.0;
+				int longestIndex = 0;
+				double longestDistance = 0.0;
 				for (int i = 0; i < Count - 1; i++)
 				{
-					double distanceBeetveenTwoPoints3D = Geo.GetDistanceBeetveenTwoPoints3D(base[i], base[i + 1]);
-					if (Compare.GT(distanceBeetveenTwoPoints3D, num2))
+					double distance = Geo.GetDistanceBeetveenTwoPoints3D(base[i], base[i + 1]);
+					if (Compare.GT(distance, longestDistance))
 					{
-						num = i;
-						num2 = distanceBeetveenTwoPoints3D;
+						longestIndex = i;
+						longestDistance = distance;
 					}
 				}
-				return base[first ? num : (num + 1)];
+				return base[first ? longestIndex : (longestIndex + 1)];
 			}
 		}
 
@@ -519,47 +519,47 @@ namespace pelnovel
 			Point point2 = segment.Point2;
 			Vector vector = new Vector(point2 - point);
 			Vector vector2 = new Vector(0.0, 0.0, 1.0);
-			double num = 0.0;
+			double angle = 0.0;
 			vector.X = 0.0;
 			if (Compare.EQ(vector.Z, 0.0) && Compare.EQ(vector.Y, 0.0))
 			{
-				num = 0.0;
+				angle = 0.0;
 			}
 			else
 			{
-				num = vector2.GetAngleBetween(vector) * Constants.RAD_TO_DEG;
+				angle = vector2.GetAngleBetween(vector) * Constants.RAD_TO_DEG;
 				if (Compare.LT(vector.Z, 0.0))
 				{
-					num = 180.0 - num;
+					angle = 180.0 - angle;
 				}
 				Vector vector3 = vector2.Cross(vector);
 				if (Compare.LT(vector3.Z, 0.0) || Compare.LT(vector3.Y, 0.0) || Compare.LT(vector3.X, 0.0))
 				{
-					num = 0.0 - num;
+					angle = 0.0 - angle;
 				}
 			}
-			rotationXAngle = num;
+			rotationXAngle = angle;
 			vector = new Vector(point2 - point);
 			vector2 = new Vector(1.0, 0.0, 0.0);
 			double angleBetween = vector.GetAngleBetween(vector2);
-			num = angleBetween * Constants.RAD_TO_DEG;
-			if (Compare.GT(num, 90.0))
+			angle = angleBetween * Constants.RAD_TO_DEG;
+			if (Compare.GT(angle, 90.0))
 			{
-				num = 180.0 - num;
+				angle = 180.0 - angle;
 			}
 			if (Compare.LT(vector.X, 0.0))
 			{
-				num = 180.0 - num;
+				angle = 180.0 - angle;
 			}
 			if (Compare.LT(vector.Z, 0.0))
 			{
-				num = 0.0 - num;
+				angle = 0.0 - angle;
 			}
-			if (Compare.LT(num, 0.0))
+			if (Compare.LT(angle, 0.0))
 			{
 				rotationXAngle = 0.0 - rotationXAngle;
 			}
-			bendingYAngle = num;
+			bendingYAngle = angle;
 		}
 
 		private static Tuple<Point, Vector, Vector, double> GetSpiralAxis(List<Point> points)
@@ -644,33 +644,33 @@ namespace pelnovel
 				return 0.0;
 			}
 			Point point2 = Geo.GetPointByAngleDistance2D(center, point, Math.PI / 2.0);
-			double num = point2.X - center.X;
-			double num2 = point2.Y - center.Y;
-			double num3 = Math.Atan(num2 / num) / Math.PI * 180.0;
-			if (num < 0.0 || num2 < 0.0)
+			double dx = point2.X - center.X;
+			double dy = point2.Y - center.Y;
+			double angle = Math.Atan(dy / dx) / Math.PI * 180.0;
+			if (dx < 0.0 || dy < 0.0)
 			{
-				num3 += 180.0;
+				angle += 180.0;
 			}
-			if (num > 0.0 && num2 < 0.0)
+			if (dx > 0.0 && dy < 0.0)
 			{
-				num3 -= 180.0;
+				angle -= 180.0;
 			}
-			if (num3 < 0.0)
+			if (angle < 0.0)
 			{
-				num3 += 360.0;
+				angle += 360.0;
 			}
-			double num4 = num3 % 360.0;
-			if (Compare.EQ(num4, 90.0) && Compare.LT(point2.Y, center.Y))
+			double normalizedAngle = angle % 360.0;
+			if (Compare.EQ(normalizedAngle, 90.0) && Compare.LT(point2.Y, center.Y))
 			{
-				num4 += 180.0;
+				normalizedAngle += 180.0;
 			}
-			return num4 * (inRadians ? 0.017453292519943295 : 1.0);
+			return normalizedAngle * (inRadians ? Constants.DEG_TO_RAD : 1.0);
 		}
 
 		private static Point MovePointBack(Point point, double distance, double length, double deltaX, double deltaY)
 		{
-			double num = distance / length;
-			return new Point(point.X - deltaX * num, point.Y - deltaY * num);
+			double ratio = distance / length;
+			return new Point(point.X - deltaX * ratio, point.Y - deltaY * ratio);
 		}
 
 		private static List<Point> GetFilletPoints(Point corner, Point first, Point second, double radius)
@@ -690,36 +690,36 @@ namespace pelnovel
 			Point point = new Point(corner - first);
 			Point point2 = new Point(corner - second);
 			double distance = Math.Abs(Math.Tan((Math.Atan2(point.Y, point.X) - Math.Atan2(point2.Y, point2.X)) / 2.0));
-			double num = radius / distance;
-			double num2 = radius;
+			double tangentLength = radius / distance;
+			double filletRadius = radius;
 			double vectorLength2D = Geo.GetVectorLength2D(point);
 			double vectorLength2D2 = Geo.GetVectorLength2D(point2);
-			double num3 = Math.Min(vectorLength2D, vectorLength2D2);
-			if (num > num3)
+			double shorterLeg = Math.Min(vectorLength2D, vectorLength2D2);
+			if (tangentLength > shorterLeg)
 			{
-				num = num3;
-				num2 = num3 * distance;
+				tangentLength = shorterLeg;
+				filletRadius = shorterLeg * distance;
 			}
-			Point point3 = MovePointBack(corner, num, vectorLength2D, point.X, point.Y);
-			Point point4 = MovePointBack(corner, num, vectorLength2D2, point2.X, point2.Y);
+			Point point3 = MovePointBack(corner, tangentLength, vectorLength2D, point.X, point.Y);
+			Point point4 = MovePointBack(corner, tangentLength, vectorLength2D2, point2.X, point2.Y);
 			Point bisector = new Point(corner.X * 2.0 - point3.X - point4.X, corner.Y * 2.0 - point3.Y - point4.Y);
 			double vectorLength2D3 = Geo.GetVectorLength2D(bisector);
-			double vectorLength2D4 = Geo.GetVectorLength2D(num, num2);
+			double vectorLength2D4 = Geo.GetVectorLength2D(tangentLength, filletRadius);
 			Point point5 = MovePointBack(corner, vectorLength2D4, vectorLength2D3, bisector.X, bisector.Y);
-			double num4 = Math.Min(GetAngle2D(point5, point4, false), GetAngle2D(point5, point3, false));
-			double num5 = Math.Max(GetAngle2D(point5, point4, false), GetAngle2D(point5, point3, false));
+			double startAngle = Math.Min(GetAngle2D(point5, point4, false), GetAngle2D(point5, point3, false));
+			double endAngle = Math.Max(GetAngle2D(point5, point4, false), GetAngle2D(point5, point3, false));
 			List<Point> list = new List<Point>();
-			List<double> list2 = new List<double>();
-			list2.Add(num4);
-			list2.Add(num4 - 90.0);
-			list2.Add(num5 + 90.0);
-			list2.Add(num5);
-			list2.Add(num4 + 90.0);
-			list2.Add(num5 - 90.0);
-			foreach (double item in list2)
+			List<double> angles = new List<double>();
+			angles.Add(startAngle);
+			angles.Add(startAngle - 90.0);
+			angles.Add(endAngle + 90.0);
+			angles.Add(endAngle);
+			angles.Add(startAngle + 90.0);
+			angles.Add(endAngle - 90.0);
+			foreach (double item in angles)
 			{
-				double x = point5.X + Math.Cos(item * Math.PI / 180.0 - Math.PI / 2.0) * num2;
-				double y = point5.Y + Math.Sin(item * Math.PI / 180.0 - Math.PI / 2.0) * num2;
+				double x = point5.X + Math.Cos(item * Math.PI / 180.0 - Math.PI / 2.0) * filletRadius;
+				double y = point5.Y + Math.Sin(item * Math.PI / 180.0 - Math.PI / 2.0) * filletRadius;
 				Point point6 = new Point(x, y);
 				list.Add(point6);
 			}
@@ -807,14 +807,14 @@ namespace pelnovel
 				return;
 			}
 			CircleRebarGroup circleRebarGroup = (CircleRebarGroup)Parent;
-			bool flag = circleRebarGroup.StartHook.Shape != RebarHookData.RebarHookShapeEnum.NO_HOOK;
-			bool flag2 = circleRebarGroup.EndHook.Shape != RebarHookData.RebarHookShapeEnum.NO_HOOK;
-			bool num = flag || flag2;
-			if (circleRebarGroup.StirrupType == CircleRebarGroup.CircleRebarGroupStirrupTypeEnum.STIRRUP_TYPE_SPIRAL && !num)
+			bool hasStartHook = circleRebarGroup.StartHook.Shape != RebarHookData.RebarHookShapeEnum.NO_HOOK;
+			bool hasEndHook = circleRebarGroup.EndHook.Shape != RebarHookData.RebarHookShapeEnum.NO_HOOK;
+			bool irregular = hasStartHook || hasEndHook;
+			if (circleRebarGroup.StirrupType == CircleRebarGroup.CircleRebarGroupStirrupTypeEnum.STIRRUP_TYPE_SPIRAL && !irregular)
 			{
-				num = circleRebarGroup.Spacings.Cast<double>().ToList().Distinct().Count() > 1;
+				irregular = circleRebarGroup.Spacings.Cast<double>().ToList().Distinct().Count() > 1;
 			}
-			if (num)
+			if (irregular)
 			{
 				return;
 			}
@@ -822,27 +822,27 @@ namespace pelnovel
 			circleGeometry = geometryWithoutHooks;
 			polygon = Geo.ConvertPolygon(circleGeometry);
 			Geometry = new RebarGeometry(Parent, circleGeometry, circleGeometry);
-			Tuple<Point, Vector, Vector, double> operation = GetSpiralAxis(polygon);
-			Vector item = operation.Item3;
-			axis = new LineSegment(operation.Item1, operation.Item1 + operation.Item2 * operation.Item4);
+			Tuple<Point, Vector, Vector, double> spiralAxis = GetSpiralAxis(polygon);
+			Vector radialDirection = spiralAxis.Item3;
+			axis = new LineSegment(spiralAxis.Item1, spiralAxis.Item1 + spiralAxis.Item2 * spiralAxis.Item4);
 			if (Compare.LT(Geo.GetDistanceBeetveenTwoPoints3D(point, axis.Point2), Geo.GetDistanceBeetveenTwoPoints3D(point, axis.Point1)))
 			{
-				operation = new Tuple<Point, Vector, Vector, double>(axis.Point2, operation.Item2 * -1.0, operation.Item3, operation.Item4);
-				axis = new LineSegment(operation.Item1, operation.Item1 + operation.Item2 * operation.Item4);
+				spiralAxis = new Tuple<Point, Vector, Vector, double>(axis.Point2, spiralAxis.Item2 * -1.0, spiralAxis.Item3, spiralAxis.Item4);
+				axis = new LineSegment(spiralAxis.Item1, spiralAxis.Item1 + spiralAxis.Item2 * spiralAxis.Item4);
 			}
-			if (Compare.NE(operation.Item2.Z, 0.0))
+			if (Compare.NE(spiralAxis.Item2.Z, 0.0))
 			{
-				Point point2 = new Point(operation.Item2);
-				Point point3 = new Point(operation.Item2);
+				Point point2 = new Point(spiralAxis.Item2);
+				Point point3 = new Point(spiralAxis.Item2);
 				point3.Z = 0.0;
-				rotationXAngle = (Geo.CompareTwoPoints3D(point3, point) ? 90.0 : (Geo.GetAngle3D(point, point2, point3) * 57.29577951308232));
+				rotationXAngle = (Geo.CompareTwoPoints3D(point3, point) ? 90.0 : (Geo.GetAngle3D(point, point2, point3) * Constants.RAD_TO_DEG));
 				if (Compare.LT(point3.Z, point2.Z))
 				{
 					rotationXAngle = 0.0 - rotationXAngle;
 				}
 			}
-			Point point4 = operation.Item1 - item * (double)circleRebarGroup.RadiusValues[0];
-			Vector vector = operation.Item2.Cross(item);
+			Point point4 = spiralAxis.Item1 - radialDirection * (double)circleRebarGroup.RadiusValues[0];
+			Vector vector = spiralAxis.Item2.Cross(radialDirection);
 			vector.Normalize();
 			Point point5 = point4 + vector;
 			if (Compare.LT(Geo.GetDistanceBeetveenTwoPoints3D(point, point5), Geo.GetDistanceBeetveenTwoPoints3D(point, point4)))
@@ -942,19 +942,19 @@ namespace pelnovel
 
 		private void UpdateHooks(List<Point> points)
 		{
-			Tuple<bool, bool> tuple = Geometry.UpdatePoints();
-			Point item = UpdateStartHook(points, tuple);
-			Point item2 = UpdateEndHook(points, tuple);
-			if (Count - 2 == 1 && item != null && item2 != null)
+			Tuple<bool, bool> removedBends = Geometry.UpdatePoints();
+			Point startTangentPoint = UpdateStartHook(points, removedBends);
+			Point endTangentPoint = UpdateEndHook(points, removedBends);
+			if (Count - 2 == 1 && startTangentPoint != null && endTangentPoint != null)
 			{
-				base[1].Length = Geo.GetDistanceBeetveenTwoPoints3D(item, item2);
+				base[1].Length = Geo.GetDistanceBeetveenTwoPoints3D(startTangentPoint, endTangentPoint);
 			}
 		}
 
 		private void CorrectLengthsByDiameter(RebarGeometry geometry, double barDiameter)
 		{
-			IList<double> list = GetDevelopedLengths(geometry);
-			List<double> list2 = new List<double>();
+			IList<double> developedLengths = GetDevelopedLengths(geometry);
+			List<double> lengths = new List<double>();
 			List<Point> list3 = geometry.Shape.Points.Cast<Point>().ToList();
 			SetPlane setPlane = new SetPlane(new Tekla.Structures.Model.Model());
 			setPlane.Add(list3);
@@ -970,8 +970,8 @@ namespace pelnovel
 				if (i + 1 < list3.Count && Compare.GT(Math.Abs(angle), 90.0))
 				{
 					Point point3 = new Point(list3[i + 1]);
-					double num = (double)geometry.BendingRadiuses[i - 1] + geometry.Diameter / 2.0;
-					List<Point> list4 = GetFilletPoints(point2, point, point3, num);
+					double radius = (double)geometry.BendingRadiuses[i - 1] + geometry.Diameter / 2.0;
+					List<Point> list4 = GetFilletPoints(point2, point, point3, radius);
 					Point closestPointBetweenPointAndLineSegment3D = Geo.GetClosestPointBetweenPointAndLineSegment3D(list4[1], point, point2, true);
 					Point closestPointBetweenPointAndLineSegment3D2 = Geo.GetClosestPointBetweenPointAndLineSegment3D(list4[2], point, point2, true);
 					point2 = ((!Compare.GT(Geo.GetDistanceBeetveenTwoPoints3D(closestPointBetweenPointAndLineSegment3D, list4[1]), Geo.GetDistanceBeetveenTwoPoints3D(closestPointBetweenPointAndLineSegment3D2, list4[2]))) ? closestPointBetweenPointAndLineSegment3D2 : closestPointBetweenPointAndLineSegment3D);
@@ -995,8 +995,8 @@ namespace pelnovel
 				if (i > 1 && Compare.GT(Math.Abs(angle2), 90.0))
 				{
 					Point point4 = new Point(list3[i - 2]);
-					double num = (double)geometry.BendingRadiuses[i - 2] + geometry.Diameter / 2.0;
-					List<Point> list5 = GetFilletPoints(point, point2, point4, num);
+					double radius = (double)geometry.BendingRadiuses[i - 2] + geometry.Diameter / 2.0;
+					List<Point> list5 = GetFilletPoints(point, point2, point4, radius);
 					Point closestPointBetweenPointAndLineSegment3D3 = Geo.GetClosestPointBetweenPointAndLineSegment3D(list5[1], point2, point, true);
 					Point closestPointBetweenPointAndLineSegment3D4 = Geo.GetClosestPointBetweenPointAndLineSegment3D(list5[2], point2, point, true);
 					point = ((!Compare.GT(Geo.GetDistanceBeetveenTwoPoints3D(closestPointBetweenPointAndLineSegment3D3, list5[1]), Geo.GetDistanceBeetveenTwoPoints3D(closestPointBetweenPointAndLineSegment3D4, list5[2]))) ? closestPointBetweenPointAndLineSegment3D4 : closestPointBetweenPointAndLineSegment3D3);
@@ -1017,20 +1017,20 @@ namespace pelnovel
 				{
 					point -= vector * (barDiameter / 2.0);
 				}
-				double d5 = Distance.PointToPoint(point, point2);
+				double length = Distance.PointToPoint(point, point2);
 				if (geometry.BendingRadiuses != null && geometry.BendingRadiuses.Count > i - 1)
 				{
-					list2.Add(d5);
+					lengths.Add(length);
 				}
 				else
 				{
-					list2.Add(Math.Round(d5, 2));
+					lengths.Add(Math.Round(length, RoundingDigits));
 				}
 			}
 			setPlane.End();
 			for (int j = 0; j < Count; j++)
 			{
-				base[j] += (list[j] - list2[j]);
+				base[j] += (developedLengths[j] - lengths[j]);
 			}
 		}
 
@@ -1144,8 +1144,8 @@ namespace pelnovel
 				SetPlane polygonPlane = new SetPlane(new Tekla.Structures.Model.Model());
 				polygonPlane.Add(points);
 				polygonPlane.Begin(Geo.GetCoordinateSystemFromPolygon(points));
-				Segment segment = new Segment();
-				double num = double.MinValue;
+				Segment longestSegment3D = new Segment();
+				double longest2D = double.MinValue;
 				for (int i = 1; i < points.Count; i++)
 				{
 					Point point = new Point(points[i - 1]);
@@ -1153,8 +1153,8 @@ namespace pelnovel
 					if (i + 1 < points.Count && Compare.GT(Math.Abs(BendingYAngles[i]), 90.0))
 					{
 						Point point3 = new Point(points[i + 1]);
-						double num2 = (double)Geometry.BendingRadiuses[i - 1] + Geometry.Diameter / 2.0;
-						List<Point> list = GetFilletPoints(point2, point, point3, num2);
+						double radius = (double)Geometry.BendingRadiuses[i - 1] + Geometry.Diameter / 2.0;
+						List<Point> list = GetFilletPoints(point2, point, point3, radius);
 						Point point4 = Geo.GetClosestPointBetweenPointAndLineSegment3D(list[1], point, point2, true);
 						Point point5 = Geo.GetClosestPointBetweenPointAndLineSegment3D(list[2], point, point2, true);
 						point2 = ((!Compare.GT(Geo.GetDistanceBeetveenTwoPoints3D(point4, list[1]), Geo.GetDistanceBeetveenTwoPoints3D(point5, list[2]))) ? point5 : point4);
@@ -1162,30 +1162,30 @@ namespace pelnovel
 					if (i > 1 && Compare.GT(Math.Abs(BendingYAngles[i - 1]), 90.0))
 					{
 						Point point6 = new Point(points[i - 2]);
-						double num2 = (double)Geometry.BendingRadiuses[i - 2] + Geometry.Diameter / 2.0;
-						List<Point> list2 = GetFilletPoints(point, point2, point6, num2);
+						double radius = (double)Geometry.BendingRadiuses[i - 2] + Geometry.Diameter / 2.0;
+						List<Point> list2 = GetFilletPoints(point, point2, point6, radius);
 						Point point7 = Geo.GetClosestPointBetweenPointAndLineSegment3D(list2[1], point2, point, true);
 						Point point8 = Geo.GetClosestPointBetweenPointAndLineSegment3D(list2[2], point2, point, true);
 						point = ((!Compare.GT(Geo.GetDistanceBeetveenTwoPoints3D(point7, list2[1]), Geo.GetDistanceBeetveenTwoPoints3D(point8, list2[2]))) ? point8 : point7);
 					}
-					double num3 = Distance.PointToPoint(point, point2);
-					double num4 = Geo.GetDistanceBeetveenTwoPoints2D(point, point2);
+					double length3D = Distance.PointToPoint(point, point2);
+					double length2D = Geo.GetDistanceBeetveenTwoPoints2D(point, point2);
 					if (Geometry.BendingRadiuses != null && Geometry.BendingRadiuses.Count > i - 1)
 					{
-						Add(new Segment(num3, points[i - 1], points[i]));
+						Add(new Segment(length3D, points[i - 1], points[i]));
 					}
 					else
 					{
-						Add(new Segment(Math.Round(num3, 2), points[i - 1], points[i]));
+						Add(new Segment(Math.Round(length3D, RoundingDigits), points[i - 1], points[i]));
 					}
-					if (base[Count - 1] > segment)
+					if (base[Count - 1] > longestSegment3D)
 					{
-						segment = base[Count - 1];
+						longestSegment3D = base[Count - 1];
 						IndexOfLongestSegment3D = i;
 					}
-					if (Compare.GT(num4, num))
+					if (Compare.GT(length2D, longest2D))
 					{
-						num = num4;
+						longest2D = length2D;
 						IndexOfLongestSegment2D = i;
 					}
 				}
@@ -1225,55 +1225,53 @@ namespace pelnovel
 			Point point = new Point(0.0, 0.0, 0.0);
 			MandrelSize = 0.0;
 			base[0] = new Segment();
-			double num = circleRebarGroup.RadiusValues.Cast<double>().ToList()[0];
-			Point b = new Point(num, 0.0, 0.0);
-			double num2 = 0.0;
-			double num3 = 0.0;
-			double num4 = Math.PI * 2.0 * num;
-			double num5 = 0.0;
+			double radius = circleRebarGroup.RadiusValues.Cast<double>().ToList()[0];
+			Point b = new Point(radius, 0.0, 0.0);
+			double bendingAngle = 0.0;
+			double rotationAngle = 0.0;
+			double circumference = Math.PI * 2.0 * radius;
+			double length = 0.0;
 			if (circleRebarGroup.StirrupType == CircleRebarGroup.CircleRebarGroupStirrupTypeEnum.STIRRUP_TYPE_POLYGONAL)
 			{
-				num5 = num4 - circleRebarGroup.StartPointOffsetValue - circleRebarGroup.EndPointOffsetValue;
-				num2 = 360.0 * (num5 / num4);
-				if (Compare.GE(num2, 360.0))
+				length = circumference - circleRebarGroup.StartPointOffsetValue - circleRebarGroup.EndPointOffsetValue;
+				bendingAngle = 360.0 * (length / circumference);
+				if (Compare.GE(bendingAngle, 360.0))
 				{
-					Point c2 = new Point(num, circleGeometry.Diameter, 0.0);
-					num3 = Geo.GetAngle3D(point, b, c2) * 57.29577951308232;
+					Point c2 = new Point(radius, circleGeometry.Diameter, 0.0);
+					rotationAngle = Geo.GetAngle3D(point, b, c2) * Constants.RAD_TO_DEG;
 				}
 			}
 			else
 			{
 				double dx = (double)circleRebarGroup.Spacings[0];
-				double num6 = Geo.GetDistanceBeetveenTwoPoints3D(axis.Point1, axis.Point2) / dx;
-				num5 = num4 * num6;
-				double num7 = dx / num;
-				num3 = Math.Asin(num7) * 57.29577951308232;
-				if (double.IsNaN(num3))
+				double turns = Geo.GetDistanceBeetveenTwoPoints3D(axis.Point1, axis.Point2) / dx;
+				length = circumference * turns;
+				double slope = dx / radius;
+				rotationAngle = Math.Asin(slope) * Constants.RAD_TO_DEG;
+				if (double.IsNaN(rotationAngle))
 				{
-					num3 = 90.0;
-					if (Compare.GT(dx, num))
+					rotationAngle = 90.0;
+					if (Compare.GT(dx, radius))
 					{
-						num5 *= num7;
+						length *= slope;
 					}
 				}
-				num2 = 360.0 * (num5 / num4);
+				bendingAngle = 360.0 * (length / circumference);
 			}
 			if (!reverse)
 			{
-				num3 *= -1.0;
+				rotationAngle *= -1.0;
 			}
 			RotationXAngles[0] = rotationXAngle;
-			RotationXAngles.Add(num3);
-			BendingYAngles.Add(num2);
+			RotationXAngles.Add(rotationAngle);
+			BendingYAngles.Add(bendingAngle);
 			if (summaryType == SummaryType.RealTeklaLength)
 			{
-				Segment item = new Segment(num5, Geometry.ToArray());
-				Add(item);
+				Add(new Segment(length, Geometry.ToArray()));
 				RemoveAt(0);
 				return;
 			}
-			Segment item2 = new Segment(num, Geometry.ToArray());
-			Add(item2);
+			Add(new Segment(radius, Geometry.ToArray()));
 		}
 
 		public RebarInfo(Reinforcement reinforcement, int geometryIndex, SummaryType lengthsType = SummaryType.RealTeklaLength)
@@ -1286,8 +1284,7 @@ namespace pelnovel
 			summaryType = lengthsType;
 			Parent = reinforcement;
 			Geometry = new RebarGeometry(Parent, geometryWithHooks, geometryWithoutHooks);
-			string rebarSize = Geometry.RebarSize;
-			NominalDiameter = rebarSize;
+			NominalDiameter = Geometry.RebarSize;
 			MandrelSize = Geometry.MandrelSize;
 			RotationXAngles = new List<double>();
 			BendingYAngles = new List<double>();
@@ -1299,17 +1296,17 @@ namespace pelnovel
 			LineSegment lineSegment = null;
 			bool reverse = false;
 			double rotationXAngle = 0.0;
-			double num = 0.0;
+			double barDiameter = 0.0;
 			try
 			{
-				num = double.Parse(NominalDiameter, NumberStyles.Any, CultureInfo.InvariantCulture);
+				barDiameter = double.Parse(NominalDiameter, NumberStyles.Any, CultureInfo.InvariantCulture);
 			}
 			catch (Exception)
 			{
 				try
 				{
-					string text2 = new Regex("[^0-9" + CultureInfo.InvariantCulture.NumberFormat.NumberDecimalSeparator + "]").Replace(NominalDiameter, "");
-					num = double.Parse(text2, NumberStyles.Any, CultureInfo.InvariantCulture);
+					string digits = new Regex("[^0-9" + CultureInfo.InvariantCulture.NumberFormat.NumberDecimalSeparator + "]").Replace(NominalDiameter, "");
+					barDiameter = double.Parse(digits, NumberStyles.Any, CultureInfo.InvariantCulture);
 				}
 				catch (Exception ex2)
 				{
@@ -1318,16 +1315,16 @@ namespace pelnovel
 			}
 			PrepareCircleGeometry(geometryWithoutHooks, ref points, out polygon, out rebarGeometry, out lineSegment, out reverse, out rotationXAngle);
 			CreateSegments(points);
-			CorrectLengthsByDiameter(Geometry, num);
+			CorrectLengthsByDiameter(Geometry, barDiameter);
 			UpdateHooks(points);
 			if (summaryType == SummaryType.RealTeklaLength)
 			{
 				ForEach(delegate(Segment segment)
 				{
-					segment.Length += num;
+					segment.Length += barDiameter;
 				});
-				this.First().Length -= num / 2.0;
-				this.Last().Length -= num / 2.0;
+				this.First().Length -= barDiameter / 2.0;
+				this.Last().Length -= barDiameter / 2.0;
 			}
 			ForEach(delegate(Segment segment)
 			{
@@ -1340,10 +1337,8 @@ namespace pelnovel
 		public virtual void Reverse()
 		{
 			base.Reverse();
-			int num = Count - 1 - IndexOfLongestSegment2D;
-			IndexOfLongestSegment2D = num;
-			int num2 = Count - 1 - IndexOfLongestSegment3D;
-			IndexOfLongestSegment3D = num2;
+			IndexOfLongestSegment2D = Count - 1 - IndexOfLongestSegment2D;
+			IndexOfLongestSegment3D = Count - 1 - IndexOfLongestSegment3D;
 			RotationXAngles.Reverse();
 			BendingYAngles.Reverse();
 			Geometry.Reverse();
